@@ -6,6 +6,7 @@ using Dot.StreamObject;
 using Ixlelin.Framework;
 using Ixlelin.Framework.Util;  
 using Ixlelin.Framework.UI;
+using Ixlelin.Framework.Session;
 using System.Web; 
 using System.Web.UI;
 
