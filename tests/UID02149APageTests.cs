@@ -140,5 +140,44 @@ namespace Ixlelin.Tests
             Assert.Contains("UID02149A: NotAddnewRight", Add(_Html, "XCLERK", "Clerk's"));
             Assert.Contains("UID02149A: NotAccessRight", Post(Open().Replace("value=\"DEMO\"", "value=\"NOBODY\""), "", ""));
         }
+
+        /// <summary>The codes in the grid, in its order.</summary>
+        private static List<string> Grid(string cHtml)
+        {
+            return Regex.Matches(cHtml, "<tr onclick=[^>]*><td>[^<]*</td><td>([^<]*)</td>").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+        }
+
+        [Fact]
+        public void Lookup_ShowsTheFirstMatchAndFiltersTheGrid()
+        {
+            string _Html = Post(Open(), "LOOKUP", "", "Txt_Quick_Field", "SALTERM.TERM_NAME01", "Txt_Lookup", "60");
+            Assert.Equal("NET60", Value(_Html, "Txt_SALTERM_SALES_TERM"));
+            Assert.Equal(new[] { "NET60" }, Grid(_Html));
+
+            _Html = Post(Open(), "LOOKUP", "", "Txt_Quick_Field", "ZZLOOKUP_ANY_COLUMN", "Txt_Lookup", "net3");
+            Assert.Equal("NET30", Value(_Html, "Txt_SALTERM_SALES_TERM"));
+            Assert.Equal(new[] { "NET30" }, Grid(_Html));
+
+            _Html = Post(_Html, "ACTIVETAB", "", "Txt_Lookup", "", "Txt_SALTERM_SALES_TERM", "COD");
+            Assert.Equal("NET30", Value(_Html, "Txt_SALTERM_SALES_TERM"));
+            Assert.Equal("net3", Value(_Html, "Txt_Lookup"));
+            Assert.Equal(new[] { "NET30" }, Grid(_Html));
+        }
+
+        [Fact]
+        public void Grid_PagesOf15AndPicksUpARow()
+        {
+            string _Html = Open();
+            for (int i = 1; i <= 14; i++) _Html = Add(_Html, "Z" + i.ToString("00"), "Page term " + i);
+            List<string> _Page1 = Grid(Open());
+            Assert.Equal(15, _Page1.Count);
+            _Html = Post(Open(), "ACTIVETAB", "", "Wxf_PAGE", "2");
+            List<string> _Page2 = Grid(_Html);
+            Assert.Contains("Z14", _Page2);
+            Assert.Empty(_Page1.Intersect(_Page2));
+
+            string _PK_DATA = Regex.Match(_Html, "zz\\('PICKUP','',&#39;([^&]*)&#39;\\)\"><td></td><td>Z13<").Groups[1].Value;
+            Assert.Equal("Z13", Value(Post(_Html, "PICKUP", "", "ZZEventOpts", _PK_DATA), "Txt_SALTERM_SALES_TERM"));
+        }
     }
 }
