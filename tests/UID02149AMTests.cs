@@ -170,15 +170,10 @@ namespace Ixlelin.Tests
             objArgs.Data["V1"] = "Net";
             System.Data.DataTable objWxf = Model().Search(objArgs, Term("")).Wxf;
             Assert.Equal(new[] { "NET30", "NET60" }, objWxf.Rows.Cast<System.Data.DataRow>().Select(r => (string) r["SALES_TERM"]));
-            Assert.Equal(ZZGeneralPK("NET30"), objWxf.Rows[0]["PK_DATA"]);
+            Assert.Equal("U0FMRVNfVEVSTT1ORVQzMA==", objWxf.Rows[0]["PK_DATA"]); // SALES_TERM=NET30
 
             objArgs.Data["V1"] = "O'Brien";
             Assert.Equal(0, Model().Search(objArgs, Term("")).Wxf.Rows.Count);
-        }
-
-        private static string ZZGeneralPK(string cSALES_TERM)
-        {
-            return Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("SALES_TERM=" + cSALES_TERM));
         }
 
         [Fact]

@@ -92,7 +92,6 @@ namespace Dot.StreamObject
         public Type EntityType { get; private set; }
         /// <summary>Rows at the most; 0 for all.</summary>
         public int Top { get; set; }
-        internal Condition Condition { get { return NewCondition(); } }
 
         /// <summary>The criteria's condition.</summary>
         public Condition NewCondition()

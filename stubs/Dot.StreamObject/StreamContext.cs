@@ -156,7 +156,7 @@ namespace Dot.StreamObject
         {
             Type objType = objCriteria.EntityType;
             List<object> _Values = new List<object>();
-            string _Where = objCriteria.Condition.ToSql(c => Column(objType, c), _Values);
+            string _Where = objCriteria.NewCondition().ToSql(c => Column(objType, c), _Values);
             List<string> _Orders = new List<string>();
             foreach (string[] _Order in objCriteria.Orders)
             {

@@ -79,7 +79,7 @@ namespace Ixlelin.Framework.UI
             + "if(a=='DEFAULT')document.querySelectorAll('#zzform input').forEach(function(e){e.value='';});f.submit();}";
 
         private HttpContext _HttpContext;
-        private List<WebPanels> _Panels = new List<WebPanels>();
+        private WebPanels _Panels = new WebPanels();
         private WebLookup _Lookup;
         private XForm _Form = new XForm();
         private WebCellsPanel _WxfPanel;
@@ -96,7 +96,7 @@ namespace Ixlelin.Framework.UI
         public XStatus WindowsStatus { get; set; } = new XStatus();
         public List<LogisticException> Exceptions { get; set; } = new List<LogisticException>();
 
-        public void AddPanels(WebPanels objPanels) { _Panels.Add(objPanels); }
+        public void AddPanels(WebPanels objPanels) { _Panels = objPanels; }
         public void AddLookUp(WebLookup objLookup) { _Lookup = objLookup; }
         public void AddWebForm(XForm objForm) { _Form = objForm; }
         public void AddWxfPanel(WebCellsPanel objPanel) { _WxfPanel = objPanel; }
@@ -116,7 +116,7 @@ namespace Ixlelin.Framework.UI
             foreach (string _Key in objRequest.Params.AllKeys)
             {
                 if (_Key == null || !_Key.StartsWith("ZZPanel.")) continue;
-                foreach (WebPanels objPanels in _Panels) objPanels[_Key.Substring(8)] = objRequest[_Key];
+                _Panels[_Key.Substring(8)] = objRequest[_Key];
             }
         }
 
@@ -131,10 +131,7 @@ namespace Ixlelin.Framework.UI
             {
                 objTextWriter.Write(AComponent.Hidden(_Name, ""));
             }
-            foreach (WebPanels objPanels in _Panels)
-            {
-                foreach (KeyValuePair<string, string> objValue in objPanels) objTextWriter.Write(AComponent.Hidden("ZZPanel." + objValue.Key, objValue.Value));
-            }
+            foreach (KeyValuePair<string, string> objValue in _Panels) objTextWriter.Write(AComponent.Hidden("ZZPanel." + objValue.Key, objValue.Value));
             objTextWriter.Write("\n");
             _Toolbar.Render(objTextWriter, VIEW_STATUS_CODE);
             if (_Lookup != null) _Lookup.Render(objTextWriter, VIEW_STATUS_CODE);
