@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Web;
 
 using Xunit;
 
@@ -31,7 +30,7 @@ namespace Ixlelin.Tests
             NameValueCollection objForm = new NameValueCollection();
             foreach (Match objMatch in Regex.Matches(cHtml, "<input type=\"(?:hidden|text)\"[^>]* name=\"([^\"]*)\" value=\"([^\"]*)\""))
             {
-                objForm[HttpUtility.HtmlDecode(objMatch.Groups[1].Value)] = HttpUtility.HtmlDecode(objMatch.Groups[2].Value);
+                objForm[WebUtility.HtmlDecode(objMatch.Groups[1].Value)] = WebUtility.HtmlDecode(objMatch.Groups[2].Value);
             }
             return objForm;
         }
