@@ -58,7 +58,7 @@ case "${1:-start}" in
     rm -f "$ROOT/App_Data/UID02149A.db"
     trap stop EXIT
     start
-    SITE_URL=$URL dotnet test tests/UID02149A.Tests.csproj
+    SITE_URL=$URL SITE_DB=$ROOT/App_Data/UID02149A.db dotnet test tests/UID02149A.Tests.csproj
     ;;
   *) echo "usage: $0 [start|stop|test]" >&2; exit 2 ;;
 esac

@@ -129,7 +129,7 @@ namespace Ixlelin.UserPanel
 
 			QueryRows _QueryRows = new QueryRows(base.Trans);
 			_QueryRows.CommandText = objZZQLite.SQLStatement;
-			_QueryRows.Top = 10;
+			_QueryRows.Top = objEventArgs.Top+1;
 			_QueryRows.Open();
 
 			Wxf oWxf = new Wxf();

@@ -174,6 +174,13 @@ namespace Ixlelin.Tests
 
             objArgs.Data["V1"] = "O'Brien";
             Assert.Equal(0, Model().Search(objArgs, Term("")).Wxf.Rows.Count);
+
+            UID02149AM objModel = Model();
+            Sql("WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < 12) "
+                + "INSERT INTO SALTERM (SALES_TERM, TERM_NAME01) SELECT 'NET' || (100 + i), 'Net ' || i FROM n");
+            objArgs.Data["V1"] = "Net";
+            objArgs.Top = 12;
+            Assert.Equal(13, objModel.Search(objArgs, Term("")).Wxf.Rows.Count); // 14 match: Top and the one that shows there are more
         }
 
         [Fact]

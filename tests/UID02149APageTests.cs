@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Data.Common;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -111,6 +112,16 @@ namespace Ixlelin.Tests
             Assert.Equal("UPDATE", Value(_Html, "ZZVIEW_STATUS_CODE"));
             _Html = Post(_Html, "UPDATE", "VIEW", "Txt_SALTERM_TERM_NAME01", "After");
             Assert.DoesNotContain("class=\"error\"", _Html);
+            Assert.Equal("After", Value(Open("&lnk_SALTERM_SALES_TERM=XEDIT"), "Txt_SALTERM_TERM_NAME01"));
+
+            using (DbConnection objLock = DbProviderFactories.GetFactory("Mono.Data.Sqlite").CreateConnection())
+            {
+                objLock.ConnectionString = "Data Source=" + Environment.GetEnvironmentVariable("SITE_DB");
+                objLock.Open();
+                objLock.BeginTransaction(); // another writer holds the database until the page gives up
+                _Html = Post(Post(_Html, "", "UPDATE"), "UPDATE", "VIEW", "Txt_SALTERM_TERM_NAME01", "Locked");
+            }
+            Assert.Contains("class=\"error\"", _Html);
             Assert.Equal("After", Value(Open("&lnk_SALTERM_SALES_TERM=XEDIT"), "Txt_SALTERM_TERM_NAME01"));
         }
 

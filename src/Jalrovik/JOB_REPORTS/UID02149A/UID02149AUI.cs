@@ -269,6 +269,7 @@ namespace Ixlelin.UserPanel
       }
       catch (Exception ex)
       {
+        _UID02149AV.Exceptions.Add(new LogisticException(ZFILE_NAME, ex.GetType().Name, ex.Message));
         ZZTrace.Error(ZFILE_NAME, ex);
 
         try
