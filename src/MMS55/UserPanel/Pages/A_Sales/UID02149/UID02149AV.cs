@@ -107,7 +107,7 @@ namespace Ixlelin.UserPanel
             _STATUS_DATA["ZZXUID_CODE"] = UID_CODE;
             _STATUS_DATA["ZZUSQL_CODE"] = "QID02149A";
 
-            #region xtaglia
+            #region Page Status
             ZZEventOpts = _STATUS_DATA["ZZEventOpts"];
             ZZLiveBlock = _STATUS_DATA["ZZLiveBlock"];
             LOGON_LANG = _STATUS_DATA["LOGON_LANG"];
@@ -121,7 +121,7 @@ namespace Ixlelin.UserPanel
             Trans = new StreamContext(DbName);
             ZZTrace.Debug(ZFILE_NAME, "...123456...---" + ZZLiveBlock);
 
-            #region xtagua
+            #region Live Session
             XLiveManagement objLive = XLiveManagement.getInstance();
             objLive.DbName = DbName;
             ZZLOGON_ID = objLive[ZZLiveBlock].getValue("LOGON_ID");
@@ -134,7 +134,7 @@ namespace Ixlelin.UserPanel
             _Captions = new ZZCaptions();
             _Captions.DbName = DbName;
             _DocsPermission.Trans = Trans;
-            #endregion xtagua
+            #endregion Live Session
 
             dbTab objTab = new dbTab();
             objTab.UID_CODE = UID_CODE;
@@ -143,10 +143,10 @@ namespace Ixlelin.UserPanel
             objWebPanels = objTab.Panels;
             oWindow.AddPanels(objWebPanels);
             oWindow.Trans = Trans;
-            #region xtagua
+            #region Live Session
             oWindow.ZZLiveBlock = ZZLiveBlock;
             oWindow.LOGON_LANG = LOGON_LANG;
-            #endregion xtagua
+            #endregion Live Session
 
             ZZSetting objSetting = new ZZSetting();
             objSetting.Trans = Trans;
@@ -193,7 +193,7 @@ namespace Ixlelin.UserPanel
             oXForm = new XForm();
             oXForm.UID_CODE = UID_CODE;
             oXForm.DbName = DbName;
-            #region xvaluab
+            #region SALES_TERM
             objSALTERM_SALES_TERM.Name = "Txt_SALTERM_SALES_TERM";
             objSALTERM_SALES_TERM.OnBlurEvents = "";
             objSALTERM_SALES_TERM.Length = 8;
@@ -210,7 +210,7 @@ namespace Ixlelin.UserPanel
             objSALTERM_SALES_TERM.LINE_REVEAL = false;
             oXForm.AddObject(objSALTERM_SALES_TERM);
             #endregion
-            #region xvaluab
+            #region TERM_NAME01
             objSALTERM_TERM_NAME01.Name = "Txt_SALTERM_TERM_NAME01";
             objSALTERM_TERM_NAME01.OnBlurEvents = "";
             objSALTERM_TERM_NAME01.Length = 40;
@@ -360,15 +360,13 @@ namespace Ixlelin.UserPanel
             objSALTERM_XUID_CODE.Text = UID_CODE;
             oXForm.AuthObject(objSALTERM_XUID_CODE);
             
-            string sLabel = _Captions.Caption(UID_CODE, "lbl_XUID_CODE");
-
             objDepend.Process();
 
             oXForm.AddXDepend(objDepend.Depends);
 
             oWindow.AddWebForm(oXForm);
 
-            #region xvartia
+            #region Grid Panel
             _WebCellsPanel.ZZMUKI_EDITION = IXLELIN_EDITION;
 
             _WebCellsPanel.Name = "Wxf";
@@ -449,10 +447,10 @@ namespace Ixlelin.UserPanel
             {
                 if (_WebOption.Text != "" && _WebLookup.Text != "")
                 {
-                    string sClol = "";
+                    string sColumns = "";
 
-                    sClol += ";SALTERM.SALES_TERM";
-                    sClol += ";SALTERM.TERM_NAME01";
+                    sColumns += ";SALTERM.SALES_TERM";
+                    sColumns += ";SALTERM.TERM_NAME01";
                     ZZTrace.Error(ZFILE_NAME, "lookup_xxxxxx" + _WebOption.Text);
                     //set quick_field + option
                     if (_WebOption.Text.IndexOf(";") >= 0)
@@ -462,7 +460,7 @@ namespace Ixlelin.UserPanel
                     //set option + field
                     else if (_WebOption.Text == "ZZLOOKUP_ANY_COLUMN")
                     {
-                        _WebCellsPanel.AddXWhereClause("ZZLOOKUP_ANY_COLUMN", sClol, _WebLookup.Text);
+                        _WebCellsPanel.AddXWhereClause("ZZLOOKUP_ANY_COLUMN", sColumns, _WebLookup.Text);
                     }
                     //set option
                     else
