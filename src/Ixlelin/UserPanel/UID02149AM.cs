@@ -224,13 +224,13 @@ namespace Ixlelin.UserPanel
 					string[] _MULTI_TOKEN;
 					_MULTI_TOKEN = _MULTI_NAME.Split(';');
 
-					for (int i2 = 0; i2 < _MULTI_TOKEN.Length; i2++)
+					for (int i = 0; i < _MULTI_TOKEN.Length; i++)
 					{
-						string _MULTI_COLUMN = _MULTI_TOKEN[i2];
+						string _MULTI_COLUMN = _MULTI_TOKEN[i];
 						if (objEventArgs.Data.Count>1)
 						{
-							Condition objCondition3 = objCondition.NewCondition();
-							objCondition3.Expression(_MULTI_COLUMN, _MULTI_DATA);
+							Condition objColumnCondition = objCondition.NewCondition();
+							objColumnCondition.Expression(_MULTI_COLUMN, _MULTI_DATA);
 						} else
 						{
 							objCondition.Expression(_MULTI_COLUMN, _MULTI_DATA);
@@ -452,7 +452,7 @@ namespace Ixlelin.UserPanel
 			return _Entity;
 		}
 
-		public UID02149AE UserDefine(XEventArgs cMethod, UID02149AE _Entity)
+		public UID02149AE UserDefine(XEventArgs objEventArgs, UID02149AE _Entity)
 		{
 			return _Entity;
 		} 
