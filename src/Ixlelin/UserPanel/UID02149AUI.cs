@@ -294,7 +294,6 @@ namespace Ixlelin.UserPanel
       _UID02149AV.OnInit(objHttpContext);
 
       base.DbName = _UID02149AV.DbName;
-      base.DbName = _UID02149AV.DbName;
       base.ZZEventArgs = _UID02149AV.ZZEventArgs;
       base.ZZVIEW_STATUS_CODE = _UID02149AV.ZZVIEW_STATUS_CODE;
       _UID02149AM.ZZLOGON_ID = _UID02149AV.ZZLOGON_ID;
