@@ -16,7 +16,7 @@ namespace Ixlelin.UserPanel
 {
 	public class UID02149AUI : BaseAction
 	{
-    #region Decleare global variable
+    #region Declare global variable
 
     private const string ZFILE_NAME = "UID02149AC";
     private const string IXLELIN_EDITION = "MIN";
